@@ -57,13 +57,15 @@ namespace KAcRcusaBD
 
         /// <summary>
         /// The values are kept so that InicializaServer can build a fresh channel after a drop.
-        /// Each call replaces the channel without closing the previous one.
+        /// Each call aborts the previous channel before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKAcRcusaWCF>(valueA, valueB).Channel;
         }
 
@@ -72,9 +74,10 @@ namespace KAcRcusaBD
         }
 
         /// <summary>
-        /// This method retries once after both a communication failure and a timeout. The retry
-        /// runs outside any try block, so a second failure reaches the COM caller as the raw WCF
-        /// exception rather than as a COMException.
+        /// This method retries once after a communication failure. The retry runs outside any try
+        /// block, so a second failure reaches the COM caller as the raw WCF exception rather than
+        /// as a COMException. A timeout is not retried, since the server may already have applied
+        /// the updates; it is reported together with the inactivity message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -101,11 +104,7 @@ namespace KAcRcusaBD
             }
             catch (TimeoutException ex)
             {
-                InicializaServer();
-                object varRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (varRetorno == null)
-                    return DBNull.Value;
-                return varRetorno;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -164,7 +163,7 @@ namespace KAcRcusaBD
         }
 
         /// <summary>
-        /// Unlike the calls above, this one and the next three reconnect only after a communication
+        /// Unlike AS_GetRecords, this one and the next three reconnect only after a communication
         /// failure. A timeout is reported to the caller together with the inactivity message.
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
@@ -524,9 +523,9 @@ namespace KAcRcusaBD
         }
 
         /// <summary>
-        /// This is the only non-provider call that retries after both communication failures and
-        /// timeouts. The retry repeats the cast and runs unguarded, so a second failure is not
-        /// wrapped.
+        /// This is the only non-provider call that retries after a communication failure. The retry
+        /// repeats the cast and runs unguarded, so a second failure is not wrapped. A timeout is
+        /// not retried, since the server may already have run the statement.
         /// </summary>
         public Int32 EjecutarSQL(Object pDataIN, out object pDataOUT, out String pStError)
         {
@@ -556,11 +555,7 @@ namespace KAcRcusaBD
             }
             catch (TimeoutException ex)
             {
-                InicializaServer();
-                arrTemp = (Object[])pDataIN;
-                iResultado = com.EjecutarSQL(arrTemp, out arrSalida, out pStError);
-                pDataOUT = arrSalida;
-                return iResultado;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
