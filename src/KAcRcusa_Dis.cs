@@ -119,20 +119,20 @@ namespace KAcRcusaBD
                 CommandText = "";
             if (Params is DBNull)
                 Params = "";
-            object[] varTmpRetorno;
+            object[] varTmpParams;
             // Any Params value that is not an array is wrapped as a one-element array, because the
             // contract takes object[]. For example, a DBNull becomes "" and is then sent as [""].
             if (Params is object[] && !(Params is DBNull))
             {
-                varTmpRetorno = (object[])Params;
+                varTmpParams = (object[])Params;
             }
             else
             {
-                varTmpRetorno = new object[1]; varTmpRetorno[0] = Params;
+                varTmpParams = new object[1]; varTmpParams[0] = Params;
             }
             try
             {                
-                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpRetorno, ref OwnerData);
+                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpParams, ref OwnerData);
                 // The caller always gets back an empty string in Params. Any array the server
                 // returns through the ref parameter is dropped.
                 Params = "";
@@ -145,14 +145,14 @@ namespace KAcRcusaBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpRetorno, ref OwnerData);
+                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpParams, ref OwnerData);
                 Params = "";
                 return varRetorno;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpRetorno, ref OwnerData);
+                object varRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varTmpParams, ref OwnerData);
                 Params = "";
                 return varRetorno;
             }
@@ -168,21 +168,21 @@ namespace KAcRcusaBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] varTmpRetorno;
+            object[] varTmpData;
             // Any Data that is not DBNull must already be an object array. This cast happens
             // before the try block, so a failed cast is not turned into a COMException.
             if (Data is DBNull == false)
             {
-                varTmpRetorno = (object[])Data;
+                varTmpData = (object[])Data;
             }
             else
             {
-                varTmpRetorno = new object[1];
-                varTmpRetorno[0] = "";
+                varTmpData = new object[1];
+                varTmpData[0] = "";
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, varTmpRetorno);
+                return com.AS_DataRequest(ProviderName, varTmpData);
             }
             catch (FaultException ex)
             {
@@ -191,7 +191,7 @@ namespace KAcRcusaBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, varTmpRetorno);
+                return com.AS_DataRequest(ProviderName, varTmpData);
             }
             catch (TimeoutException ex)
             {
