@@ -122,7 +122,7 @@ namespace KAcRcusaBD
             object[] varTmpParams;
             // Any Params value that is not an array is wrapped as a one-element array, because the
             // contract takes object[]. For example, a DBNull becomes "" and is then sent as [""].
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 varTmpParams = (object[])Params;
             }
@@ -314,9 +314,8 @@ namespace KAcRcusaBD
                 // The input is stored before the call so that InicializaServer can log in again
                 // with it after a reconnect, even if this attempt fails.
                 g_data_in = p_data_in;
-                object[] varTmpIn = (object[])p_data_in;
                 object[] varTmpOut;
-                int varResult = com.ProgramLogin(varTmpIn, out varTmpOut, out p_txtError);
+                int varResult = com.ProgramLogin((object[])p_data_in, out varTmpOut, out p_txtError);
                 p_data_out = varTmpOut;
                 return varResult;
             }
@@ -448,9 +447,8 @@ namespace KAcRcusaBD
             {
                 // The cast sits inside the try block, so a non-array argument reaches the caller
                 // as a COMException whose message starts with the InvalidCastException type name.
-                object[] arrPrograma = (object[])pArrPrograma;
                 object[] arrSalida;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrSalida);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrSalida);
                 pDataOUT = arrSalida;
             }
             catch (FaultException ex)
@@ -475,9 +473,7 @@ namespace KAcRcusaBD
         {
             try
             {
-                Object[] arrTemp = (Object[])pDataIN;
-                Int32 iResultado = com.GenerarRMT(arrTemp);
-                return iResultado;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -501,8 +497,7 @@ namespace KAcRcusaBD
         {
             try
             {
-                Object[] arrTemp = (Object[])pDataIN;
-                com.AsignaEmpresa(arrTemp);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -529,12 +524,11 @@ namespace KAcRcusaBD
         /// </summary>
         public Int32 EjecutarSQL(Object pDataIN, out object pDataOUT, out String pStError)
         {
-            object[] arrTemp, arrSalida;
+            object[] arrSalida;
             Int32 iResultado;
             try
             {
-                arrTemp = (Object[])pDataIN;
-                iResultado = com.EjecutarSQL(arrTemp, out arrSalida, out pStError);
+                iResultado = com.EjecutarSQL((Object[])pDataIN, out arrSalida, out pStError);
                 pDataOUT = arrSalida;
                 return iResultado;
             }
@@ -548,8 +542,7 @@ namespace KAcRcusaBD
                 // statement may run twice if the first attempt reached the server before the
                 // connection dropped.
                 InicializaServer();
-                arrTemp = (Object[])pDataIN;
-                iResultado = com.EjecutarSQL(arrTemp, out arrSalida, out pStError);
+                iResultado = com.EjecutarSQL((Object[])pDataIN, out arrSalida, out pStError);
                 pDataOUT = arrSalida;
                 return iResultado;
             }
